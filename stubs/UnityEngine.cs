@@ -19,7 +19,7 @@ namespace UnityEngine
 
         public void Frame()
         {
-            foreach (var name in _started ? new[] { "Update", "FixedUpdate" } : new[] { "Start", "Update", "FixedUpdate" })
+            foreach (var name in new[] { _started ? "" : "Start", "Update", "FixedUpdate" })
                 GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic)?.Invoke(this, null);
             _started = true;
             foreach (var routine in _routines.ToArray())
@@ -70,7 +70,6 @@ namespace UnityEngine
     {
         static float _brightness = 1f;
 
-        // Keeps to 0..1, as a device's does.
         public static float brightness
         {
             get { return _brightness; }

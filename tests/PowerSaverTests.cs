@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// One PowerSaver, created as the example creates it, serves every test: the port is bound once.
+// One PowerSaver, made as the example makes it, serves every test.
 public class PowerSaverTests
 {
     static readonly PowerSaver _powerSaver = new PowerSaver { rotateThis = new Transform(), image = new Image() };
@@ -26,17 +26,15 @@ public class PowerSaverTests
 
     static bool Reaches(Func<bool> state)
     {
-        var deadline = DateTime.Now.AddSeconds(10);
-        while (!state() && DateTime.Now < deadline)
-            Thread.Sleep(10);
-        return state();
+        return SpinWait.SpinUntil(state, 10000);
     }
 
     [Fact]
     public void PowerSaveDimsThenDropsTo3Fps()
     {
-        Screen.brightness = 1;
-        Application.targetFrameRate = 30;
+        Screen.brightness = 0;
+        Send(6, 9, 1, 0);
+        Reaches(() => Screen.brightness > 0);
         Assert.Equal("ok", Send(6, 9, 0, 0));
         Assert.True(Reaches(() => Screen.brightness == 0 && _powerSaver.image.color.a == 1 && Application.targetFrameRate == 3));
     }
@@ -44,8 +42,10 @@ public class PowerSaverTests
     [Fact]
     public void WakeGoesTo30FpsAndBrightens()
     {
-        Screen.brightness = 0;
+        Screen.brightness = 1;
         Application.targetFrameRate = 3;
+        Send(6, 9, 0, 0);
+        Reaches(() => Screen.brightness < 1);
         Assert.Equal("ok", Send(6, 9, 1, 0));
         Assert.True(Reaches(() => Application.targetFrameRate == 30 && Screen.brightness == 1 && _powerSaver.image.color.a == 0));
     }
@@ -55,6 +55,7 @@ public class PowerSaverTests
     {
         Screen.brightness = 0.5f;
         Application.targetFrameRate = 30;
+        new TcpClient("127.0.0.1", 9512) { LingerState = new(true, 0) }.Close();
         Assert.Equal("no", Send(6, 9));
         Assert.Equal("ok", Send(1, 2, 3, 4));
         Thread.Sleep(1000);

@@ -49,10 +49,10 @@ public class PowerSaver : MonoBehaviour
             while (true)
             {
                 var buffer = new byte[8];
-                var receivedSize = socket.Receive(buffer);
+                var receivedSize = socket.Receive(buffer, 0, buffer.Length, 0, out _);
                 if (receivedSize == 4)
                 {
-                    socket.Send(System.Text.Encoding.ASCII.GetBytes("ok"));
+                    socket.Send(System.Text.Encoding.ASCII.GetBytes("ok"), 0, 2, 0, out _);
                     Debug.Log("good command");
                     if (buffer[0] == 6 && buffer[1] == 9)
                     {
@@ -71,7 +71,7 @@ public class PowerSaver : MonoBehaviour
                 else
                 {
                     Debug.Log("bad command");
-                    socket.Send(System.Text.Encoding.ASCII.GetBytes("no"));
+                    socket.Send(System.Text.Encoding.ASCII.GetBytes("no"), 0, 2, 0, out _);
                 }
                 socket.Close();
                 System.Threading.Thread.Sleep(10);
@@ -79,6 +79,11 @@ public class PowerSaver : MonoBehaviour
             }
         });
         serverThread.Start();
+    }
+
+    private void OnDestroy()
+    {
+        tcpListener.Stop();
     }
 
     IEnumerator RunOnMain()
@@ -97,8 +102,9 @@ public class PowerSaver : MonoBehaviour
 
     IEnumerator FadeIn()
     {
+        _powersave = false;
         Application.targetFrameRate = 30;
-        while (Screen.brightness != 1)
+        while (!_powersave && Screen.brightness < 1)
         {
             Screen.brightness += 0.01f;
             Color temp = image.color;
@@ -110,7 +116,8 @@ public class PowerSaver : MonoBehaviour
 
     IEnumerator FadeOut()
     {
-        while (Screen.brightness != 0)
+        _powersave = true;
+        while (_powersave && Screen.brightness > 0)
         {
             Screen.brightness -= 0.01f;
             Color temp = image.color;
@@ -118,6 +125,7 @@ public class PowerSaver : MonoBehaviour
             image.color = temp;
             yield return new WaitForEndOfFrame();
         }
-        Application.targetFrameRate = 3;
+        if (_powersave)
+            Application.targetFrameRate = 3;
     }
 }
