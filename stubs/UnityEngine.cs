@@ -8,8 +8,8 @@ namespace UnityEngine
 {
     public class MonoBehaviour
     {
-        List<IEnumerator> _routines = new List<IEnumerator>();
-        bool _started = false;
+        List<IEnumerator> _routines = new();
+        List<string> _methods = new() { "Start", "Update", "FixedUpdate" };
 
         public void StartCoroutine(IEnumerator routine)
         {
@@ -19,9 +19,9 @@ namespace UnityEngine
 
         public void Frame()
         {
-            foreach (var name in new[] { _started ? "" : "Start", "Update", "FixedUpdate" })
+            foreach (var name in _methods)
                 GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic)?.Invoke(this, null);
-            _started = true;
+            _methods.Remove("Start");
             foreach (var routine in _routines.ToArray())
                 if (!routine.MoveNext())
                     _routines.Remove(routine);

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// One PowerSaver, made as the example makes it, serves every test.
 public class PowerSaverTests
 {
     static readonly PowerSaver _powerSaver = new PowerSaver { rotateThis = new Transform(), image = new Image() };
