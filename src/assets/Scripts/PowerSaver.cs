@@ -49,10 +49,10 @@ public class PowerSaver : MonoBehaviour
             while (true)
             {
                 var buffer = new byte[8];
-                var receivedSize = socket.Receive(buffer, 0, buffer.Length, 0, out _);
+                var receivedSize = socket.Receive(buffer, System.Net.Sockets.SocketFlags.None, out _);
                 if (receivedSize == 4)
                 {
-                    socket.Send(System.Text.Encoding.ASCII.GetBytes("ok"), 0, 2, 0, out _);
+                    socket.Send(System.Text.Encoding.ASCII.GetBytes("ok"), System.Net.Sockets.SocketFlags.None, out _);
                     Debug.Log("good command");
                     if (buffer[0] == 6 && buffer[1] == 9)
                     {
@@ -71,7 +71,7 @@ public class PowerSaver : MonoBehaviour
                 else
                 {
                     Debug.Log("bad command");
-                    socket.Send(System.Text.Encoding.ASCII.GetBytes("no"), 0, 2, 0, out _);
+                    socket.Send(System.Text.Encoding.ASCII.GetBytes("no"), System.Net.Sockets.SocketFlags.None, out _);
                 }
                 socket.Close();
                 System.Threading.Thread.Sleep(10);
